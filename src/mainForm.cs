@@ -148,6 +148,7 @@ namespace AutoUpdater
                 groupBox1.Hide();
                 b800.Show();
                 b1024.Show();
+                b1280.Show();
 
                 tVersionText.Text = "Version: " + newVersion;
                 tStatusText.Text = "Done updating! " + curFile + " Files updated!";
@@ -160,6 +161,7 @@ namespace AutoUpdater
                 // Hide the launch client buttons, and display the progressbar, etc..
                 b800.Hide();
                 b1024.Hide();
+                b1280.Hide();
                 tProgress.Show();
                 tProgressBar.Show();
                 tFileName.Show();
