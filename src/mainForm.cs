@@ -37,21 +37,27 @@ namespace AutoUpdater
         {
             XmlReader reader = XmlReader.Create(xmlName);
             string value = "";
-            while (reader.Read())
+            try
             {
-                if (reader.NodeType == XmlNodeType.Element && reader.Name == element)
+                while (reader.Read())
                 {
-                    if (reader.HasAttributes)
+                    if (reader.NodeType == XmlNodeType.Element && reader.Name == element)
                     {
-                        value = reader.GetAttribute(attribName);
-                    }
-                    else
-                    {
-                        throw new Exception("Error - Element has no attributes");
+                        if (reader.HasAttributes)
+                        {
+                            value = reader.GetAttribute(attribName);
+                        }
+                        else
+                        {
+                            throw new Exception("Error - Element has no attributes");
+                        }
                     }
                 }
             }
-            reader.Close();
+            finally
+            {
+                reader.Close();
+            }
             return value;
         }
 
@@ -65,23 +71,29 @@ namespace AutoUpdater
             {
                 myClient.DownloadFile(remoteAddress + "/version/" + newVersion + ".xml", WORKING_DIRECTORY + "/update.xml");
                 XmlReader reader = XmlReader.Create(WORKING_DIRECTORY + "/update.xml");
-                while (reader.Read())
+                try
                 {
-                    if (reader.NodeType == XmlNodeType.Element && reader.Name == "file")
+                    while (reader.Read())
                     {
-                        if (reader.HasAttributes)
+                        if (reader.NodeType == XmlNodeType.Element && reader.Name == "file")
                         {
-                            string fileName = reader.GetAttribute("name");
-                            string filePath = reader.GetAttribute("path");
-                            downloadList.Add(new downloadFile(fileName, filePath));
-                        }
-                        else
-                        {
-                            throw new Exception("Error - Element has no attributes");
+                            if (reader.HasAttributes)
+                            {
+                                string fileName = reader.GetAttribute("name");
+                                string filePath = reader.GetAttribute("path");
+                                downloadList.Add(new downloadFile(fileName, filePath));
+                            }
+                            else
+                            {
+                                throw new Exception("Error - Element has no attributes");
+                            }
                         }
                     }
                 }
-                reader.Close();
+                finally
+                {
+                    reader.Close();
+                }
             }
             else
             {
@@ -94,31 +106,42 @@ namespace AutoUpdater
                     }
                     catch (WebException ex)
                     {
-                        if (((HttpWebResponse)ex.Response).StatusCode == HttpStatusCode.NotFound)
+                        // A missing version is skipped; any other failure, or no answer at all, stops the update
+                        if ((ex.Response as HttpWebResponse)?.StatusCode == HttpStatusCode.NotFound)
                         {
                             fileExists = false;
+                        }
+                        else
+                        {
+                            throw;
                         }
                     }
                     if (fileExists)
                     {
                         XmlReader reader = XmlReader.Create(WORKING_DIRECTORY + "/update.xml");
-                        while (reader.Read())
+                        try
                         {
-                            if (reader.NodeType == XmlNodeType.Element && reader.Name == "file")
+                            while (reader.Read())
                             {
-                                if (reader.HasAttributes)
+                                if (reader.NodeType == XmlNodeType.Element && reader.Name == "file")
                                 {
-                                    string fileName = reader.GetAttribute("name");
-                                    string filePath = reader.GetAttribute("path");
-                                    downloadList.Add(new downloadFile(fileName, filePath));
-                                }
-                                else
-                                {
-                                    throw new Exception("Error - Element has no attributes");
+                                    if (reader.HasAttributes)
+                                    {
+                                        string fileName = reader.GetAttribute("name");
+                                        string filePath = reader.GetAttribute("path");
+                                        downloadList.Add(new downloadFile(fileName, filePath));
+                                    }
+                                    else
+                                    {
+                                        throw new Exception("Error - Element has no attributes");
+                                    }
                                 }
                             }
                         }
-                        reader.Close();
+                        finally
+                        {
+                            reader.Close();
+                        }
                     }
                     
                 }
@@ -226,6 +249,12 @@ namespace AutoUpdater
             msPassed = 0;
             // Stops the timer
             tTimer.Stop(); 
+            // A file that failed or was cancelled stops the update instead of counting as updated
+            if (e.Error != null || e.Cancelled)
+            {
+                tStatusText.Text = "Error - File could not be downloaded";
+                return;
+            }
             nextDownload();
         }
 

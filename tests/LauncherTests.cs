@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
@@ -184,6 +185,52 @@ namespace AutoUpdater.Tests
             Assert.Equal(File.ReadAllText(server.Root + "/stubs/server/game/data/maps.txt"), File.ReadAllText(dir + "/data/maps.txt"));
             Assert.True(File.Exists(dir + "/readme.txt"));
             form.Dispose();
+        }
+
+        // A server that answers 500 for the given paths and sends every other request on to the stand-in.
+        string Failing(params string[] paths)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            new Thread(() =>
+            {
+                while (true)
+                    using (var client = listener.AcceptTcpClient())
+                    {
+                        string path = new StreamReader(client.GetStream()).ReadLine().Split(' ')[1];
+                        byte[] answer = Encoding.ASCII.GetBytes(paths.Contains(path) ? "HTTP/1.0 500 Internal Server Error\r\n\r\n" : "HTTP/1.0 302 Found\r\nLocation: " + server.Address + path + "\r\n\r\n");
+                        client.GetStream().Write(answer, 0, answer.Length);
+                    }
+            }) { IsBackground = true }.Start();
+            return "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+        }
+
+        [Fact]
+        public void DownloadStopsAtWhatFails()
+        {
+            // A version list that fails after an earlier one was read, and a server that doesn't answer, stop the update with their error.
+            foreach (string failing in new[] { Failing("/version/5.xml"), "http://127.0.0.1:1" })
+            {
+                Game(NewestLauncher, 1);
+                var form = Open(DialogResult.OK);
+                Get<Button>(form, "bCheckUpdate").PerformClick();
+                form.remoteAddress = failing;
+                Assert.Throws<WebException>(() => Get<Button>(form, "bDownload").PerformClick());
+                Assert.False(Get<GroupBox>(form, "groupBox1").Visible);
+                form.Dispose();
+            }
+
+            // A listed file that fails stops the update before the next file, with no claim that all were updated.
+            string game = Game(NewestLauncher, 1);
+            var updating = Open(DialogResult.OK);
+            Get<Button>(updating, "bCheckUpdate").PerformClick();
+            updating.remoteAddress = Failing("/game/data/maps.txt");
+            Get<Button>(updating, "bDownload").PerformClick();
+            Pump(() => Get<Label>(updating, "tStatusText").Text.StartsWith("Error") || dialogs > 0);
+            Assert.Equal("Error - File could not be downloaded", Get<Label>(updating, "tStatusText").Text);
+            Assert.Equal(0, dialogs);
+            Assert.False(File.Exists(game + "/changelog.txt"));
+            updating.Dispose();
         }
 
         [Fact]
